@@ -74,7 +74,8 @@ namespace NORSAREL.Web.DynamicConfiguration
         {
             var connectionStrings = ConfigurationManager.ConnectionStrings;
             var fieldInfo = typeof (ConfigurationElementCollection).GetField("bReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
-            fieldInfo.SetValue(connectionStrings, false);
+            if (fieldInfo != null)
+                fieldInfo.SetValue(connectionStrings, false);
 
             foreach (var item in connectionStringsSection)
             {
@@ -91,7 +92,8 @@ namespace NORSAREL.Web.DynamicConfiguration
                         connectionStringSettings.Name));
                 }
             }
-            fieldInfo.SetValue(connectionStrings, true);
+            if (fieldInfo != null)
+                fieldInfo.SetValue(connectionStrings, true);
         }
 
         public bool IsConfigurationApplied
