@@ -83,14 +83,13 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(typeof(ApplicationException), "")]
-        [InlineData(typeof(InvalidOperationException), "<appSettings><add key='Undeclared' value='x' /></appSettings>")]
-        [InlineData(typeof(InvalidOperationException), "<connectionStrings><add name='Undeclared' connectionString='x' /></connectionStrings>")]
-        public void RefusesAMissingEnvironmentAndUndeclaredOverrides(Type exceptionType, string overrides)
+        [InlineData(typeof(ApplicationException), "http://unknown.example.com/", "")]
+        [InlineData(typeof(InvalidOperationException), "http://staging.example.com/", "<appSettings><add key='Undeclared' value='x' /></appSettings>")]
+        [InlineData(typeof(InvalidOperationException), "http://staging.example.com/", "<connectionStrings><add name='Undeclared' connectionString='x' /></connectionStrings>")]
+        public void RefusesAMissingEnvironmentAndUndeclaredOverrides(Type exceptionType, string url, string overrides)
         {
             var runner = CreateRunner("<environment name='Staging'><sites><site url='staging.example.com' /></sites>" + overrides + "</environment>");
 
-            var url = overrides == "" ? "http://unknown.example.com/" : "http://staging.example.com/";
             Assert.Throws(exceptionType, () => runner.Apply(url));
             Assert.False(runner.IsConfigurationApplied);
         }
