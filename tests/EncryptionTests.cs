@@ -1,7 +1,9 @@
 #region
 
 using System;
+using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using LannoVel.RallaRa;
 using Xunit;
 
@@ -26,10 +28,21 @@ namespace Tests
         }
 
         [Fact]
-        public void RefusesAKeyShorterThanEightCharacters()
+        public void ThrowsTheRealCauseOfAFailure()
         {
-            Assert.Throws<FormatException>(() => Encryption.Encrypt("hello world", "short"));
-            Assert.Throws<FormatException>(() => Encryption.Decrypt("FLZgDAJGuF5GlAZ6GgbIUQ==", "short"));
+            Assert.Throws<ArgumentOutOfRangeException>(() => Encryption.Encrypt("hello world", "short"));
+            Assert.Throws<ArgumentOutOfRangeException>(() => Encryption.Decrypt("FLZgDAJGuF5GlAZ6GgbIUQ==", "short"));
+            Assert.Throws<CryptographicException>(() => Encryption.Decrypt("FLZgDAJGuF5GlAZ6GgbIUQ==", "wrongkey"));
+        }
+
+        [Fact]
+        public void KeepsEachCallersKeyWhenThreadsRunAtOnce()
+        {
+            Parallel.For(0, 20000, i =>
+            {
+                var key = i % 2 == 0 ? "secretkey" : "otherkey";
+                Assert.Equal("hello world", Encryption.Decrypt(Encryption.Encrypt("hello world", key), key));
+            });
         }
     }
 }

@@ -13,6 +13,7 @@ namespace LannoVel.RallaRa
     public class Encryption
     {
         // This is the key
+        [ThreadStatic]
         private static byte[] iKey = new byte[]{};
 
         // This is the initialization vector used for block encryption
@@ -69,9 +70,9 @@ namespace LannoVel.RallaRa
                 // 6. Get decrypted buffer
                 rgbOutput = msOutput.ToArray();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                rgbOutput = Convert.FromBase64String(ex.Message);
+                throw;
             }
 
             return rgbOutput;
@@ -124,9 +125,9 @@ namespace LannoVel.RallaRa
                 // 6. Get encrypted buffer
                 rgbOutput = msOutput.ToArray();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                rgbOutput = Convert.FromBase64String(ex.Message);
+                throw;
             }
 
             return rgbOutput;
