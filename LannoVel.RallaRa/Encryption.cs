@@ -29,10 +29,7 @@ namespace LannoVel.RallaRa
         [Description("Encrypt a string using the key.")]
         public static string Decrypt(string Text, string Key)
         {
-            byte[] TTE = Convert.FromBase64String(Text);
-            byte[] OKTE = Decrypt(TTE, Key);
-            string retval = System.Text.Encoding.UTF8.GetString(OKTE);
-            return retval;
+            return Encoding.UTF8.GetString(Decrypt(Convert.FromBase64String(Text), Key));
         }
 
         /// <summary>
@@ -45,7 +42,6 @@ namespace LannoVel.RallaRa
         public static byte[] Decrypt(byte[] Text, string Key)
         {
             byte[] rgbOutput;
-            byte[] rgbInput = new byte[Text.Length + 1];
             try
             {
                 // 1. Set Key
@@ -55,7 +51,7 @@ namespace LannoVel.RallaRa
                 DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
 
                 // 3. Feed Provider with input text
-                rgbInput = Text;
+                byte[] rgbInput = Text;
 
                 // 4. Create output buffer stream
                 MemoryStream msOutput = new MemoryStream();
