@@ -70,16 +70,15 @@ namespace NORSAREL.Web.DynamicConfiguration
             }
         }
 
-        private void ApplyConnectionStringConfiguration(ConnectionStringSettingsCollection connectionStringsSection)
+        private void ApplyConnectionStringConfiguration(ConnectionStringSettingsCollection connectionStringSettingsCollection)
         {
             var connectionStrings = ConfigurationManager.ConnectionStrings;
             var fieldInfo = typeof (ConfigurationElementCollection).GetField("bReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
             if (fieldInfo != null)
                 fieldInfo.SetValue(connectionStrings, false);
 
-            foreach (var item in connectionStringsSection)
+            foreach (ConnectionStringSettings connectionStringSettings in connectionStringSettingsCollection)
             {
-                var connectionStringSettings = item as ConnectionStringSettings;
                 if (connectionStrings[connectionStringSettings.Name] != null)
                 {
                     connectionStrings.Remove(connectionStrings[connectionStringSettings.Name]);
